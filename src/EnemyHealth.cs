@@ -111,6 +111,10 @@ public class EnemyHealth : MonoBehaviour
             Debug.Log("Enemy health is zero or below. Calling Die method.");
             Die();
         }
+        else
+        {
+            StartCoroutine(FlashDamage());
+        }
     }
 
     private IEnumerator FlashDamage()
@@ -119,7 +123,11 @@ public class EnemyHealth : MonoBehaviour
 
         spriteRenderer.color = damageColor;
         yield return new WaitForSeconds(flashDuration);
-        spriteRenderer.color = normalColor;
+        // A kill during the flash leaves the body gray
+        if (!isDead)
+        {
+            spriteRenderer.color = normalColor;
+        }
     }
 
     private void Die()
@@ -153,10 +161,6 @@ public class EnemyHealth : MonoBehaviour
         {
             spriteRenderer.color = Color.gray;
         }
-
-        // The scene loads at the end of this frame, so the destroy and cleanup below still run
-        // first, and the delayed Destroy may never elapse.
-        SceneManager.LoadScene("MainMenu");
 
         // Destroy or disable the enemy
         if (destroyOnDeath)
