@@ -53,7 +53,7 @@ public static class Scenes
         WaveManager waveManager = new GameObject("WaveManager").AddComponent<WaveManager>();
         waveManager.enemyPrefab = Enemy();
         waveManager.spawnPoints = new[] { SpawnPoint(waveManager, -8), SpawnPoint(waveManager, 8) };
-        // Small enough that an enemy comes to rest at the height of its patrol points
+        // Small enough that an enemy spawns on the floor, not in or under it
         waveManager.spawnRadius = 0.4f;
         waveManager.totalWaves = 3;
     }

@@ -223,6 +223,11 @@ public class EnemyAI : MonoBehaviour
         }
         
         Vector2 targetPoint = patrolPoints[currentPatrolIndex].position;
+        if (rb != null)
+        {
+            // A body is driven along x alone, so it heads for the point at its own height
+            targetPoint.y = transform.position.y;
+        }
         Vector2 direction = (targetPoint - (Vector2)transform.position).normalized;
         
         Debug.Log($"EnemyAI: Patrolling to point {currentPatrolIndex}. Target: {targetPoint}, Direction: {direction}");
@@ -230,9 +235,7 @@ public class EnemyAI : MonoBehaviour
         // Apply movement
         if (rb != null)
         {
-            // Only x is driven and y keeps the current velocity, so gravity and jumps still act;
-            // Vector2.Distance also measures the vertical gap, so a point at a different height
-            // may never be reached.
+            // Only x is driven and y keeps the current velocity, so gravity and jumps still act.
             Vector2 targetVelocity = new Vector2(direction.x * moveSpeed, rb.linearVelocity.y);
             rb.linearVelocity = targetVelocity;
             Debug.Log($"EnemyAI: Using Rigidbody2D. Velocity: {targetVelocity}");
@@ -333,8 +336,8 @@ public class EnemyAI : MonoBehaviour
         
         // Play attack animation/effect
         ChangeColor(attackColor);
-        // ResetColor restores only the colour; the mad sprite stays until a state change swaps it
-        // back.
+        // ResetColor restores only the colour, and only while still attacking; the mad sprite
+        // stays until a state change swaps it back.
         Invoke("ResetColor", attackDuration);
         
         // Deal damage to player
@@ -374,7 +377,7 @@ public class EnemyAI : MonoBehaviour
     
     private void ResetColor()
     {
-        if (spriteRenderer != null)
+        if (spriteRenderer != null && currentState == AIState.Attacking)
         {
             spriteRenderer.color = normalColor;
         }

@@ -70,14 +70,13 @@ public class PlayerHealth : MonoBehaviour
     }
     
     /// <summary>
-    /// Ignored while invulnerable. Events fire before death is checked, so listeners see health
-    /// already at 0 when the killing blow lands.
+    /// Ignored while invulnerable or dead. Events fire before death is checked, so listeners see
+    /// health already at 0 when the killing blow lands.
     /// </summary>
     public void TakeDamage(int damage)
     {
-        // No check for being already dead, so hits that land after invulnerability expires still
-        // fire the damage events and call Die again.
-        if (isInvulnerable) return;
+        // A dead player takes no more hits, so the damage events and Die fire only once.
+        if (isInvulnerable || currentHealth <= 0) return;
         
         currentHealth -= damage;
         
@@ -103,7 +102,6 @@ public class PlayerHealth : MonoBehaviour
         // Check for death
         if (currentHealth <= 0)
         {
-            // Die runs on every hit that leaves health at 0, not only on the first one.
             Die();
         }
         

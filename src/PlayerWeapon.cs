@@ -195,8 +195,7 @@ public class PlayerWeapon : MonoBehaviour
                 targetPosition += new Vector3(velocity.x * 0.1f, velocity.y * 0.05f, 0);
             }
             
-            // HandleWeaponFlipping runs after this in the same Update and overwrites
-            // localPosition, so this velocity offset does not remain on screen.
+            // HandleWeaponFlipping runs after this in the same Update and keeps this velocity offset.
             weaponObject.transform.localPosition = targetPosition;
         }
     }
@@ -216,10 +215,10 @@ public class PlayerWeapon : MonoBehaviour
         weaponObject.transform.localScale = weaponScale;
         
         // Update weapon position based on flip state
-        Vector3 flippedOffset = weaponOffset;
+        Vector3 flippedOffset = weaponObject.transform.localPosition;
         if (playerIsFlipped)
         {
-            flippedOffset.x = -weaponOffset.x;
+            flippedOffset.x -= 2f * weaponOffset.x;
         }
         weaponObject.transform.localPosition = flippedOffset;
     }

@@ -30,6 +30,7 @@ public class WaveManager : MonoBehaviour
     public UnityEvent OnAllWavesComplete = new UnityEvent();
     
     private bool waveInProgress = false;
+    private bool spawningWave = false;
     private int enemiesRemaining = 0;
     private int score = 0;
     /// <summary>
@@ -52,9 +53,8 @@ public class WaveManager : MonoBehaviour
     
     void Update()
     {
-        // The completion check can run while enemies are still being spawned one by one. If every
-        // spawned enemy dies before the next spawn, the wave ends early and a new one starts
-        // alongside the old spawn loop.
+        // The completion check can run while enemies are still being spawned one by one; it
+        // ends the wave only once the spawn loop is over.
         if (waveInProgress)
         {
             CheckWaveComplete();
@@ -85,6 +85,7 @@ public class WaveManager : MonoBehaviour
     System.Collections.IEnumerator StartNextWave()
     {
         waveInProgress = true;
+        spawningWave = true;
         // Set before any enemy spawns; CheckWaveComplete then replaces it with the live count.
         enemiesRemaining = enemiesPerWave;
         
@@ -96,6 +97,7 @@ public class WaveManager : MonoBehaviour
             SpawnEnemy();
             yield return new WaitForSeconds(spawnDelay);
         }
+        spawningWave = false;
     }
     
     void SpawnEnemy()
@@ -185,7 +187,7 @@ public class WaveManager : MonoBehaviour
         currentEnemies.RemoveAll(IsDestroyed);
         enemiesRemaining = currentEnemies.Count;
         
-        if (enemiesRemaining == 0)
+        if (enemiesRemaining == 0 && !spawningWave)
         {
             CompleteWave();
         }

@@ -138,6 +138,9 @@ public class JobTests
     {
         GameObject enemy = Drive.OneEnemy(10);
         EnemyAI enemyAI = enemy.GetComponent<EnemyAI>();
+        // Its body is driven along x alone, so points a unit above it are still reached
+        GameObject.Find("PatrolPoint_Left").transform.position += Vector3.up;
+        GameObject.Find("PatrolPoint_Right").transform.position += Vector3.up;
         float minX = enemy.transform.position.x;
         float maxX = minX;
         for (int i = 0; i < 500; i++)
@@ -215,13 +218,21 @@ public class JobTests
         playerHealth.Heal(50);
         Assert.Equal(100, playerHealth.GetCurrentHealth());
 
-        bool died = false;
-        playerHealth.OnPlayerDeath.AddListener(() => died = true);
+        int deaths = 0;
+        playerHealth.OnPlayerDeath.AddListener(() => deaths++);
         Drive.Run(50);
         playerHealth.TakeDamage(100);
-        Assert.True(died);
+        Assert.Equal(1, deaths);
         Assert.False(playerHealth.GetComponent<WASDMovement>().enabled);
         Assert.False(playerHealth.GetComponent<PlayerWeapon>().enabled);
+
+        // A touch after the window does not kill the dead player again
+        Drive.Run(60);
+        enemy.transform.position = new Vector3(4, 0, 0);
+        Drive.Run(1);
+        enemy.transform.position = new Vector3(0.8f, 0, 0);
+        Drive.Run(1);
+        Assert.Equal(1, deaths);
     }
 
     [Fact]
@@ -255,6 +266,15 @@ public class JobTests
         }
         Assert.Empty(Drive.Enemies());
         Assert.Equal(3, waveManager.GetCurrentWave());
+
+        // An enemy killed before the next one spawns does not end the wave
+        Drive.Load("Game");
+        waveManager = Object.FindFirstObjectByType<WaveManager>();
+        Drive.Run(2);
+        Object.Destroy(Drive.Enemies()[0]);
+        Drive.Run(2);
+        Assert.Equal(0, waveManager.GetScore());
+        Assert.Equal(1, waveManager.GetCurrentWave());
     }
 
     [Fact]
