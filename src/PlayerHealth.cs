@@ -76,7 +76,7 @@ public class PlayerHealth : MonoBehaviour
     public void TakeDamage(int damage)
     {
         // A dead player takes no more hits, so the damage events and Die fire only once.
-        if (isInvulnerable || currentHealth <= 0) return;
+        if (!CanTakeDamage()) return;
         
         currentHealth -= damage;
         
