@@ -242,7 +242,7 @@ public class EnemyAI : MonoBehaviour
         }
         else
         {
-            Vector3 movement = (Vector3)(direction * moveSpeed * Time.deltaTime);
+            Vector3 movement = direction * moveSpeed * Time.deltaTime;
             transform.Translate(movement);
             Debug.Log($"EnemyAI: Using Transform.Translate. Movement: {movement}");
         }
@@ -282,7 +282,7 @@ public class EnemyAI : MonoBehaviour
         }
         else
         {
-            Vector3 movement = (Vector3)(directionToPlayer * moveSpeed * 1.5f * Time.deltaTime);
+            Vector3 movement = directionToPlayer * moveSpeed * 1.5f * Time.deltaTime;
             transform.Translate(movement);
             Debug.Log($"EnemyAI: Using Transform.Translate. Movement: {movement}");
         }

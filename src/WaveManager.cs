@@ -144,7 +144,7 @@ public class WaveManager : MonoBehaviour
         // Ensure enemy has collider for detection
         if (enemy.GetComponent<Collider2D>() == null)
         {
-            CircleCollider2D collider = enemy.AddComponent<CircleCollider2D>() as CircleCollider2D;
+            CircleCollider2D collider = enemy.AddComponent<CircleCollider2D>();
             if (collider != null)
             {
                 collider.radius = 0.5f;
