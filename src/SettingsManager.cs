@@ -20,7 +20,7 @@ public class SettingsManager : MonoBehaviour
         // array.
         resolutions = Screen.resolutions;
         resolutionDropdown.ClearOptions();
-        int currentResolution = 0;
+        int currentResolutionIndex = 0;
         List<string> options = new List<string>();
         for (int i = 0; i < resolutions.Length; i++)
         {
@@ -31,13 +31,13 @@ public class SettingsManager : MonoBehaviour
             if (resolutions[i].width == Screen.currentResolution.width
                 && resolutions[i].height == Screen.currentResolution.height)
             {
-                currentResolution = i;
+                currentResolutionIndex = i;
             }
         }
         resolutionDropdown.AddOptions(options);
         // Setting value can fire onValueChanged, which applies this resolution if SetResolution is
         // bound to it.
-        resolutionDropdown.value = currentResolution;
+        resolutionDropdown.value = currentResolutionIndex;
         resolutionDropdown.RefreshShownValue();
         qualityDropdown.ClearOptions();
         // The dropdown order follows QualitySettings.names, so the index passes straight to
